@@ -31,7 +31,7 @@ public class DragCam : MonoBehaviour
         {
             if (transform.position.y < 1.5f && transform.position.y > -1.5f)
             { transform.position = transform.position; }
-            else if (transform.position.y > 1.5f)
+            else if (transform.position.y >= 1.5f)
             {
                 // On release, a camera left past a limit is snapped just inside it, so the next
                 // drag works again.
