@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class ClickSound : MonoBehaviour
+{
+    public void Audioplay()
+    {
+        GetComponent<AudioSource>().Play();
+    }
+}
