@@ -143,12 +143,12 @@ namespace UnityEngine
 
         public void StartCoroutine(string methodName)
         {
-            Engine.Run((IEnumerator)GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(this, BindingFlags.DoNotWrapExceptions, null, null, null));
+            Engine.Run((IEnumerator)Call(methodName));
         }
 
-        internal void Call(string message)
+        internal object Call(string message)
         {
-            GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.Invoke(this, BindingFlags.DoNotWrapExceptions, null, null, null);
+            return GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.Invoke(this, BindingFlags.DoNotWrapExceptions, null, null, null);
         }
     }
 
