@@ -177,8 +177,8 @@ public class Controller : MonoBehaviour
             StartCoroutine("LevelCompleteMethod");
         }
 
-        // Once the timer drops below zero the display stops updating, so the clock can stay at its
-        // last positive reading.
+        // Once the timer drops below zero the display stops updating, so the clock stays at its
+        // last reading of zero or more.
         if (timer < 0 && (!gameOver))
         {
             gameOver = true;
@@ -188,6 +188,8 @@ public class Controller : MonoBehaviour
         {
             if (!gameOver && !complete)
                 timer -= Time.deltaTime;
+            if (timer < 0)
+                return;
             minutes = Mathf.Floor(timer / 60).ToString("00");
             seconds = Mathf.Floor(timer % 60).ToString("00");
             GameObject.Find("Clock/Text").GetComponent<Text>().text = minutes + " : " + seconds;

@@ -190,6 +190,7 @@ public class JobTests
         Tap(1);
         Do("wait 180");
         Assert.Equal(1, Count("Sound plays: GameOverSounds"));
+        Assert.Equal("00 : 00", Text("Clock/Text"));
         Assert.Equal("20", Text("GameOverScreen/Score/Score"));
         Assert.Equal("50", Text("HighScore/BestScore"));
         Assert.Equal("03 : 00", Text("Time/Timer"));
