@@ -9,8 +9,9 @@ public class FullAds : MonoBehaviour {
         }
     public void LoadAds()
     {
-        // Each load replaces the old interstitial, so calling LoadAds right after ShowAds drops
-        // the ad that is on screen.
+        // Each load destroys the old interstitial, the one just shown included, before it makes a new one.
+        if (interstitial != null)
+            interstitial.Destroy();
         interstitial = new InterstitialAd("YOUR_INTERSTITIAL_AD_UNIT_ID");
         AdRequest request = new AdRequest.Builder().Build();
         interstitial.LoadAd(request);

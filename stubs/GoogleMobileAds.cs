@@ -1,5 +1,5 @@
 // Stand-in for the mobile ads SDK: no ad service, only the members that the scripts call. An ad loads at
-// once; showing a loaded ad prints which one was shown and uses it up.
+// once; showing a loaded ad prints which one was shown and uses it up; destroying one prints it too.
 using System;
 
 namespace GoogleMobileAds.Api
@@ -30,6 +30,12 @@ namespace GoogleMobileAds.Api
             if (!loaded) return;
             loaded = false;
             Console.WriteLine(GetType().Name + " shown: " + unitId);
+        }
+
+        public void Destroy()
+        {
+            loaded = false;
+            Console.WriteLine(GetType().Name + " destroyed: " + unitId);
         }
     }
 

@@ -350,6 +350,7 @@ public class JobTests
         ads.ShowAds();
         Assert.Equal(1, Count("InterstitialAd shown"));
         ads.LoadAds();
+        Assert.Equal(1, Count("InterstitialAd destroyed"));
         ads.ShowAds();
         Assert.Equal(2, Count("InterstitialAd shown"));
     }
