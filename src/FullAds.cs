@@ -9,7 +9,6 @@ public class FullAds : MonoBehaviour {
         }
     public void LoadAds()
     {
-        // Each load destroys the old interstitial, the one just shown included, before it makes a new one.
         if (interstitial != null)
             interstitial.Destroy();
         interstitial = new InterstitialAd("YOUR_INTERSTITIAL_AD_UNIT_ID");

@@ -34,7 +34,6 @@ namespace GoogleMobileAds.Api
 
         public void Destroy()
         {
-            loaded = false;
             Console.WriteLine(GetType().Name + " destroyed: " + unitId);
         }
     }
