@@ -81,7 +81,7 @@ public class Controller : MonoBehaviour
         }
     }
     bool watchAds;
-    IEnumerator WairForVidAds()
+    IEnumerator WaitForVidAds()
     {
         yield return new WaitForSeconds(10f);
         AdPopUpScreen.SetActive(true);
@@ -94,7 +94,7 @@ public class Controller : MonoBehaviour
         if (!watchAds && PlayerPrefs.GetInt("Hint") <= 0)
         {
             watchAds = true;
-            StartCoroutine("WairForVidAds");
+            StartCoroutine("WaitForVidAds");
 
         }
 
