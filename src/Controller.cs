@@ -58,7 +58,7 @@ public class Controller : MonoBehaviour
 
         // Each level folder must hold at least ten sprites named "<x>x<y>" in a 1024x768 layout,
         // top-left origin; a name without an 'x' or with non-digits throws in int.Parse.
-        sp = Resources.LoadAll<Sprite>("display/display " + PlayerPrefs.GetInt("Level")) as Sprite[];
+        sp = Resources.LoadAll<Sprite>("display/display " + PlayerPrefs.GetInt("Level"));
         for (int i = 0; i < 10; i++)
         {
             string[] num = sp[i].name.Split('x');
@@ -271,7 +271,7 @@ public class Controller : MonoBehaviour
         // Shows the time used out of the fixed 180 s, so it is only right while timer starts at
         // 180.
         GameObject.Find("Time/Timer").GetComponent<Text>().text = string.Empty+Mathf.Floor((180 - timer) / 60).ToString("00") + " : " + Mathf.Floor((180 - timer) % 60).ToString("00");
-        GameObject.Find("Score/Score").GetComponent<Text>().text = string.Empty+(int) score;
+        GameObject.Find("Score/Score").GetComponent<Text>().text = string.Empty+score;
         GameObject.Find("HighScore/BestScore").GetComponent<Text>().text = string.Empty+PlayerPrefs.GetInt("BestScore" + PlayerPrefs.GetInt("Level"));
     }
 
@@ -354,7 +354,7 @@ public class Controller : MonoBehaviour
             {
                 // The hint plays on the first unfound item in array order, even if that item is
                 // not listed yet.
-                if (obj[i].gameObject.activeInHierarchy)
+                if (obj[i].activeInHierarchy)
                 {
                     obj[i].GetComponent<Animation>().Play();
                     break;
