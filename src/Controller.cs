@@ -170,8 +170,7 @@ public class Controller : MonoBehaviour
 
         }
 
-        // This uses a non-short-circuit '&', but on bools the result is the same as '&&'.
-        if (foundObj == 10 & (!complete))
+        if (foundObj == 10 && !complete)
         {
             complete = true;
             StartCoroutine("LevelCompleteMethod");
